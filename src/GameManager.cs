@@ -108,11 +108,11 @@ public class GameManager : MonoBehaviour
             //Timers
             timerSeconds += Time.deltaTime;
             
-            // Counts whole seconds; leftover time above one second is dropped at reset, so
-            // songTimer can lag real time slightly.
+            // Counts whole seconds; time past each second carries over, so songTimer keeps pace
+            // with real time.
             if (timerSeconds >= 1f)
             {
-                timerSeconds = 0f;
+                timerSeconds -= 1f;
                 songTimer++;
                 
                 if (songTimer >= songLength)

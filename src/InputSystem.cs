@@ -56,5 +56,11 @@ public class InputSystem : MonoBehaviour
             //Swipe Down
             player.ChangePositionWithLine(false);
         }
+
+        if (Input.GetKeyDown(KeyCode.E))
+        {
+            //End game cheat
+            endGameCheat.RaiseEvent();
+        }
     }
 }

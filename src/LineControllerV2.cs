@@ -143,7 +143,7 @@ public class LineControllerV2 : MonoBehaviour
 
                     // Limits repeated obstacles in the same lane; a different lane resets the
                     // counter to zero.
-                    if ((repeatedObstaclesLine == null && repeatedObstaclesInLine < MaxRepeatedObstaclesCount) || 
+                    if ((repeatedObstaclesLine == line && repeatedObstaclesInLine < MaxRepeatedObstaclesCount) || 
                         (line != repeatedObstaclesLine))
                     {
                         if (repeatedObstaclesLine != line)

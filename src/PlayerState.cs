@@ -40,7 +40,7 @@ public class PlayerState
     // Difficulty
     public delegate void DifficultyChangedHandler(Difficulty newDifficulty);
     public event DifficultyChangedHandler OnDifficultyChanged;
-    private Difficulty _difficulty;
+    [SerializeField] private Difficulty _difficulty;
     public Difficulty Difficulty
     {
         get => _difficulty;
