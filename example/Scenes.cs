@@ -122,8 +122,8 @@ public static class Scenes
         playerObject.AddComponent<Collider2D>().size = new Vector2(0.8f, 0.8f);
         level.hint = new GameObject("TutorialHint");
         level.hint.SetActive(false);
-        level.player = Add<Player>(playerObject, ("lineController", level.lanes), ("tutorial", level.hint), ("OnPlayerDeath", OnPlayerDeath),
-            ("PlayBirdAnimation", PlayBirdAnimation), ("animator", playerObject.AddComponent<Animator>()), ("audioSource", playerObject.AddComponent<AudioSource>()));
+        level.player = Add<Player>(playerObject, ("lineController", level.lanes), ("tutorial", level.hint), ("onPlayerDeath", OnPlayerDeath),
+            ("playBirdAnimation", PlayBirdAnimation), ("animator", playerObject.AddComponent<Animator>()), ("audioSource", playerObject.AddComponent<AudioSource>()));
         level.lanes.player = level.player;
         Add<InputSystem>(new GameObject("InputSystem"), ("endGameCheat", EndGameCheat), ("player", level.player));
 

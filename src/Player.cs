@@ -9,20 +9,20 @@ public class Player : MonoBehaviour
 
     [SerializeField] private LineControllerV2 lineController;
     [SerializeField] private GameObject tutorial;
-    [SerializeField] private VoidChannelSO OnPlayerDeath;
-    [SerializeField] private VoidChannelSO PlayBirdAnimation;
+    [SerializeField] private VoidChannelSO onPlayerDeath;
+    [SerializeField] private VoidChannelSO playBirdAnimation;
     [SerializeField] private Animator animator;
     [SerializeField] private AudioSource audioSource;
     private int currentLine;
 
     private void Awake()
     {
-        PlayBirdAnimation.Subscribe(PlayBird);
+        playBirdAnimation.Subscribe(PlayBird);
     }
 
     private void OnDisable()
     {
-        PlayBirdAnimation.Unsubscribe(PlayBird);
+        playBirdAnimation.Unsubscribe(PlayBird);
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ public class Player : MonoBehaviour
         }
         else
         {
-            OnPlayerDeath.RaiseEvent();
+            onPlayerDeath.RaiseEvent();
         }
     }
 
