@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: animation, sound, video, renderers, colliders and UI pieces.
+// Stand-in for Unity's engine: animation, sound, renderers, colliders and the canvas group.
 // Not Unity: they keep state and time; no picture or sound is made.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine: plain values, attributes, Random, Debug, Application, JsonUtility and
-// the pointer events. Not Unity: written from what the game calls.
+// Stand-in for Unity's engine: plain values, attributes, Random, Debug, Application and JsonUtility.
+// Not Unity: written from what the game calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
