@@ -21,8 +21,9 @@ public class Coin : Item
     
     void OnTriggerEnter2D(Collider2D other)
     {
-        // A coin that overlaps another coin is destroyed, so stacked coins thin out to fewer.
-        if(other.CompareTag("Coin"))
+        // Of two overlapping coins only the one with the higher id is destroyed, so stacked coins
+        // thin out to one.
+        if(other.CompareTag("Coin") && other.gameObject.GetInstanceID() < gameObject.GetInstanceID())
             Destroy(gameObject);
     }
 }

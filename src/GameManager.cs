@@ -160,12 +160,13 @@ public class GameManager : MonoBehaviour
         isGamePlaying = false;
         SoundManager.Instance.Stop();
         fadeManager.FadeInAnimation();
-        // Adds a handler on every game over that is never removed.
+        // Shows the lose video once the fade ends; the handler removes itself there.
         fadeAnimationHandler.OnAnimationEnd += ShowLoseVideo;
     }
 
     void ShowLoseVideo()
     {
+        fadeAnimationHandler.OnAnimationEnd -= ShowLoseVideo;
         videoManager.PlayVideo("lose", false);
         videoManager.OnVideoEnded += ShowGameOver;
     }

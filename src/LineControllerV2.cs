@@ -143,12 +143,12 @@ public class LineControllerV2 : MonoBehaviour
 
                     // Limits repeated obstacles in the same lane; a different lane resets the
                     // counter to zero.
-                    if ((repeatedObstaclesLine == line && repeatedObstaclesInLine < MaxRepeatedObstaclesCount) || 
-                        (line != repeatedObstaclesLine))
+                    if ((repeatedObstaclesLine == itemLine && repeatedObstaclesInLine < MaxRepeatedObstaclesCount) || 
+                        (itemLine != repeatedObstaclesLine))
                     {
-                        if (repeatedObstaclesLine != line)
+                        if (repeatedObstaclesLine != itemLine)
                         {
-                            repeatedObstaclesLine = line;
+                            repeatedObstaclesLine = itemLine;
                             repeatedObstaclesInLine = 0;
                         }
                         repeatedObstaclesInLine++;
@@ -164,7 +164,7 @@ public class LineControllerV2 : MonoBehaviour
             {
                 // A note never goes on the same lane as the previous note, which spreads notes
                 // across lanes.
-                if (lastNoteLine == null || lastNoteLine != line)
+                if (lastNoteLine == null || lastNoteLine != itemLine)
                 {
                     float timeSinceLastCoin = Time.time - lastCoinSpawnTime;
                     // Easy allows one coin per wave; hard allows any number once HardCoinDelay has
@@ -175,13 +175,14 @@ public class LineControllerV2 : MonoBehaviour
                     {
                         lastCoinSpawnTime = Time.time;
                         SpawnItem(coinPrefab, coinSpeed, true, itemLine);
-                        lastNoteLine = line;
+                        lastNoteLine = itemLine;
                         ItemsGeneratedNow.Add('C');
+                        continue;
                     }
                 }
             }
             
-            // Hard mode also forces an extra coin at most every 1.75 s, whatever the roll.
+            // Hard mode also forces an extra coin at most every 1.75 s, on a lane the roll left empty.
             if (PlayerState.Instance.Difficulty == Difficulty.Dificil && Time.time >= nextHardCoinGenerationTime)
             {
                 nextHardCoinGenerationTime = Time.time + 1.75f;

@@ -72,14 +72,14 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void NotesTouchingEachOtherDestroyThemselves()
+    public void NotesTouchingEachOtherThinOutToOne()
     {
         Start(waves: false);
         var first = Spawn(true, 0);
         var second = Spawn(true, 0);
         var apart = Spawn(true, 4);
         Do("wait 0.02");
-        Assert.True(first == null && second == null && apart != null);
+        Assert.True((first == null) != (second == null) && apart != null);
     }
 
     [Fact]

@@ -14,11 +14,14 @@ public enum HideFlags
 
 public class Object
 {
+    private static int lastInstanceID;
     private string objectName = "";
+    private int instanceID = ++lastInstanceID;
     internal bool destroyed;
     public HideFlags hideFlags;
 
     public virtual string name { get => objectName; set => objectName = value; }
+    public int GetInstanceID() => instanceID;
 
     /// <summary>
     /// As in Unity, a destroyed object compares equal to null.
@@ -31,6 +34,16 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
     public override bool Equals(object other) => other is Object o && this == o;
     public override int GetHashCode() => base.GetHashCode();
+
+    /// <summary>
+    /// A copy is a new object, with an id of its own.
+    /// </summary>
+    protected object CopyWithNewID()
+    {
+        var copy = (Object)MemberwiseClone();
+        copy.instanceID = ++lastInstanceID;
+        return copy;
+    }
 
     /// <summary>
     /// Destruction waits for the end of the frame, as in Unity.
@@ -112,7 +125,7 @@ public class Component : Object
     public T GetComponentInChildren<T>() => gameObject.GetComponent<T>();
     public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
-    internal object MemberwiseCopy() => MemberwiseClone();
+    internal object MemberwiseCopy() => CopyWithNewID();
     /// <summary>
     /// Advances what keeps time (animation, sound, video) by one frame.
     /// </summary>
