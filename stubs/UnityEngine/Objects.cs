@@ -14,9 +14,9 @@ public enum HideFlags
 
 public class Object
 {
-    private static int lastInstanceID;
+    internal static int lastInstanceID;
     private string objectName = "";
-    private int instanceID = ++lastInstanceID;
+    internal int instanceID = ++lastInstanceID;
     internal bool destroyed;
     public HideFlags hideFlags;
 
@@ -34,16 +34,6 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
     public override bool Equals(object other) => other is Object o && this == o;
     public override int GetHashCode() => base.GetHashCode();
-
-    /// <summary>
-    /// A copy is a new object, with an id of its own.
-    /// </summary>
-    protected object CopyWithNewID()
-    {
-        var copy = (Object)MemberwiseClone();
-        copy.instanceID = ++lastInstanceID;
-        return copy;
-    }
 
     /// <summary>
     /// Destruction waits for the end of the frame, as in Unity.
@@ -125,7 +115,16 @@ public class Component : Object
     public T GetComponentInChildren<T>() => gameObject.GetComponent<T>();
     public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
-    internal object MemberwiseCopy() => CopyWithNewID();
+    /// <summary>
+    /// A copy is a new object, with an id of its own.
+    /// </summary>
+    internal object MemberwiseCopy()
+    {
+        var copy = (Component)MemberwiseClone();
+        copy.instanceID = ++lastInstanceID;
+        return copy;
+    }
+
     /// <summary>
     /// Advances what keeps time (animation, sound, video) by one frame.
     /// </summary>
