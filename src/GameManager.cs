@@ -4,11 +4,11 @@ using UnityEngine.UI;
 
 public class GameManager : MonoBehaviour
 {
+    public static float score;
     /// <summary>
     /// Static flag read by input, items and spawning; every pause, death or song end must clear it
     /// so the scene freezes.
     /// </summary>
-    public static float score;
     public static bool isGamePlaying;
     
     [Header("UI Menu")]
