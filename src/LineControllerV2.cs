@@ -124,10 +124,10 @@ public class LineControllerV2 : MonoBehaviour
             // When the last lane is reached and nothing has spawned yet, the roll is limited to
             // the item ranges, so each wave that passes the noItems check normally yields at least
             // one item.
-            var conditionToForceNote = ((ItemsGeneratedNow.Count() == 0 && lines.Count() == i));
-            randomValue = conditionToForceNote ? Random.Range(0f, obstacleSpawnChance + noteSpawnChance) : Random.Range(0f, 1f);
+            var conditionToForceItem = ((ItemsGeneratedNow.Count() == 0 && lines.Count() == i));
+            randomValue = conditionToForceItem ? Random.Range(0f, obstacleSpawnChance + noteSpawnChance) : Random.Range(0f, 1f);
 
-            if (conditionToForceNote)
+            if (conditionToForceItem)
             {
                 itemLine = lines[Random.Range(0, lines.Count())];
             }
