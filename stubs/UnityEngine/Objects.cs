@@ -14,9 +14,9 @@ public enum HideFlags
 
 public class Object
 {
-    internal static int lastInstanceID;
+    private static int lastInstanceID;
     private string objectName = "";
-    internal int instanceID = ++lastInstanceID;
+    private readonly int instanceID = ++lastInstanceID;
     internal bool destroyed;
     public HideFlags hideFlags;
 
@@ -115,15 +115,7 @@ public class Component : Object
     public T GetComponentInChildren<T>() => gameObject.GetComponent<T>();
     public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
-    /// <summary>
-    /// A copy is a new object, with an id of its own.
-    /// </summary>
-    internal object MemberwiseCopy()
-    {
-        var copy = (Component)MemberwiseClone();
-        copy.instanceID = ++lastInstanceID;
-        return copy;
-    }
+    internal object MemberwiseCopy() => MemberwiseClone();
 
     /// <summary>
     /// Advances what keeps time (animation, sound, video) by one frame.
